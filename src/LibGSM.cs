@@ -1,4 +1,5 @@
 using System;
+using Fendatra = Solti;
 
 namespace GsmLib
 {
@@ -567,14 +568,14 @@ namespace GsmLib
             return NonQuery(StrSql);
         }
 
-        Fendatra.FendatraExcel m_FendatraExcel = new Fendatra.FendatraExcel();
+        Fendatra.SoltiExcel m_FendatraExcel = new Fendatra.SoltiExcel();
 
         public int ExportProduits(string FileName,string TableName, System.Data.DataTable MyTable)
         {
             string StrSql1, StrSql2, StrSql3;
             string format;
             StrSql1 = "CREATE TABLE " + TableName + " (Id int, Famille char(255), Reference char(255), Designation char(255), Fournisseur char(255), Quantite double, Mini double, Emplacement char(255), PUAHT double, TotalAchat double, PUVHT double, TotalVente double)";
-            StrSql2 = "INSERT INTO " + TableName + " (Id, Famille, Reference, Designation, Fournisseur, Quantite, Mini, Emplacement, PUA, TotalAchat, PUV, TotalVente) values (";
+            StrSql2 = "INSERT INTO " + TableName + " (Id, Famille, Reference, Designation, Fournisseur, Quantite, Mini, Emplacement, PUAHT, TotalAchat, PUVHT, TotalVente) values (";
             StrSql3 = "DROP table " + TableName;
             //col  0    1                   2                   3                           4                       5               6               7                       8                9                   10                  11              
             format = "issssffsffff";

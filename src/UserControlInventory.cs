@@ -73,7 +73,7 @@ namespace GsmLib
             Solti.Tools.LoadComboBox(comboBoxFamille, m_FileComboBoxFamille);
             Solti.Tools.LoadComboBox(comboBoxReference, m_FileComboReference);
 
-            s = "select distinct fournisseur from " + NAME_TABLE + " order by fournisseur ASC";
+            s = "select distinct emplacement from " + NAME_TABLE + " order by emplacement ASC";
             m_GSM.FillComboBox(comboBoxEmplacement, s);
             Solti.Tools.LoadComboBox(comboBoxEmplacement, m_FileComboEmplacement);
 
@@ -82,7 +82,6 @@ namespace GsmLib
             // The base is opened and closed around each operation rather than held open.
             m_GSM.Close();
 
-            dataGridView1.DataSource = bindingSource1;
             m_InitOK = true;
 
 
@@ -254,6 +253,7 @@ namespace GsmLib
             int n = m_GSM.LoadTable(Cmd, table);
 
             bindingSource1.DataSource = table;
+            dataGridView1.DataSource = bindingSource1;
 
             if ( n > 0 )
             {

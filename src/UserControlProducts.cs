@@ -107,8 +107,6 @@ namespace GsmLib
             // The connection is not kept open. Each later operation opens and closes it.
             m_GSM.Close();
 
-            dataGridView1.DataSource = bindingSource1;
-
             // English texts are applied only after a successful Init. On failure the French
             // designer texts remain.
             if (Solti.Local.IsUS())
@@ -455,6 +453,7 @@ namespace GsmLib
             // The table is bound even when loading fails, so the grid shows whatever LoadTable
             // left in it.
             bindingSource1.DataSource = ret;
+            dataGridView1.DataSource = bindingSource1;
             if (rc > 0)
             {
                 Solti.Local.MsgBox(m_GSM.ErrorMsg);

@@ -525,9 +525,9 @@ namespace GsmMvt
             // Supplier and location come from the first product with this designation;
             // designations are assumed to pick one product.
             req = "SELECT Fournisseur FROM t_Produits WHERE Designation='" + comboBoxDesignation.Text.Replace("'", "''") + "';";
-            comboBoxFournisseur.Text = m_GSM.GetValue(req);
+            comboBoxFournisseur.Text = Convert.ToString(m_GSM.GetValue(req));
             req = "SELECT Emplacement FROM t_Produits WHERE Designation='" + comboBoxDesignation.Text.Replace("'", "''") + "';";
-            comboBoxPlacing.Text = m_GSM.GetValue(req);
+            comboBoxPlacing.Text = Convert.ToString(m_GSM.GetValue(req));
             m_GSM.Close();
         }
 
@@ -707,7 +707,7 @@ namespace GsmMvt
             // Columns 2 to 5 are quantity, family, designation and comment; each write runs only
             // if the one before returned 0, and the document is closed only when all four
             // succeeded.
-            int Rc = GSM_Excel.WriteExcelDocument(2, LineNb, m_Product.Quantite.ToString());
+            int Rc = GSM_Excel.WriteExcelDocument(2, LineNb, textBoxQuantity.Text);
             if (Rc == 0)
             {
                 Rc = GSM_Excel.WriteExcelDocument(3, LineNb, m_Product.Famille);
