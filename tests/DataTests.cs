@@ -146,7 +146,8 @@ namespace GsmTests
                 {
                     Assert.Equal("Impossible d'ouvrir la base", Ui.Messages[0]);
                     Assert.Null(app.Shown(app.Products));
-                    Assert.Contains("GSM.mdb", app.Gsm.ErrorMsg + (app.Gsm.Open() > 0 ? app.Gsm.ErrorMsg : ""));
+                    Assert.Equal(1, app.Gsm.Open());
+                    Assert.Contains("GSM.mdb", app.Gsm.ErrorMsg);
                 }
             });
         }

@@ -160,5 +160,31 @@ namespace GsmTests
                 }
             });
         }
+
+        [Fact]
+        public void EnglishCultureGivesEnglishTextsAndQuitAsksFirst()
+        {
+            Ui.Run(() =>
+            {
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                try
+                {
+                    using (App app = new App(before: Seed))
+                    {
+                        Assert.Equal("Input", Ui.Get<Button>(app.Products, "buttonInput").Text);
+                        Assert.Equal("Family", app.Grid(app.Products).Columns[1].HeaderText);
+                        Ui.Answer(Ui.No);
+                        Ui.Press(app.Products, "buttonQuit");
+                        Assert.Equal("Do you want to exit application ? ", Ui.Messages[0]);
+                        Assert.True(app.Main.Visible);
+                    }
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+                }
+            });
+        }
     }
 }
