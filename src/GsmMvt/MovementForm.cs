@@ -464,7 +464,6 @@ namespace GsmMvt
                 m_Connect = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=GSM.mdb;";
             }
             m_GSM.SetConnexionString(m_Connect);
-            m_GSM.m_Tellavia = 0;
             int Rc = m_GSM.Open();
             if (Rc != 0)
             {
@@ -582,7 +581,6 @@ namespace GsmMvt
                 return 3;
             }
             Prod.Date = DateTime.Now;
-            Prod.Facturation = Prod.Date;
 
             CProduct P = Prod;
             string Operation = "Modif";
@@ -606,7 +604,6 @@ namespace GsmMvt
                 P = new CProduct();
                 P.Id = Prod.Id;
                 P.Date = Prod.Date;
-                P.Facturation = Prod.Facturation;
                 FillProduct(P, Quantite, Mini, PUA, PUV);
             }
             P.Comment = Comment;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using FendatraSQL;
 
@@ -71,7 +72,7 @@ namespace Solti
                 if (Drop)
                     sql.NonQuery(drop);
                 rc = sql.NonQuery(create);
-                string marks = "?" + new string(',', types.Length - 1).Replace(",", ", ?") + ")";
+                string marks = string.Join(", ", Enumerable.Repeat("?", types.Length)) + ")";
                 foreach (DataRow row in table.Rows)
                 {
                     if (rc != 0)

@@ -202,10 +202,8 @@ namespace Jet
                         cell.SetCellValue((DateTime)v);
                         cell.CellStyle = m_DateStyle;
                     }
-                    else if (v is bool) { cell.SetCellValue((bool)v); }
-                    else if (v is string || v is char || v is Guid) { cell.SetCellValue(v.ToString()); }
-                    else if (v is IConvertible) { cell.SetCellValue(Convert.ToDouble(v)); }
-                    else { cell.SetCellValue(v.ToString()); }
+                    else if (v is string) { cell.SetCellValue((string)v); }
+                    else { cell.SetCellValue(Convert.ToDouble(v)); }
                 }
                 m_Dirty = true;
                 return 1;
