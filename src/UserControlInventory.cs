@@ -515,6 +515,7 @@ namespace GsmLib
                 // The quantity is copied before the Exit check but is written to the base only
                 // when the action is not Exit.
                 p.Quantite = formInventory.m_Quantity;
+                formInventory.Dispose();
 
                 if (formInventory.m_Action == InventoryForm.Action.Exit)
                 {

@@ -228,6 +228,7 @@ namespace GsmLib
                         m_Session.Set("Divers", "User1", error.m_Code.ToString());
                     m_Session.Save();
                 }
+                error.Dispose();
             }
         }
 
@@ -743,6 +744,7 @@ namespace GsmLib
                     }
                     break;
             }
+            ((IDisposable)Form).Dispose();
 
             // rc only changes in the new-product branch. Input, output and modification never
             // reach this message.
