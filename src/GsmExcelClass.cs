@@ -105,7 +105,7 @@ namespace GsmLib
 
             int i = CopyFromModel(Window, m_FileName);
 
-            if (i == 1)
+            if (i != 0)
                 return 1;
 
             myExcelApp = new Excel.ApplicationClass();
@@ -119,6 +119,7 @@ namespace GsmLib
             catch (Exception e)
             {
                 Local.MsgBox(e.Message);
+                myExcelApp.Quit();
                 return 1;
             }
             myExcelWorksheet = (Excel.Worksheet)myExcelWorkbook.ActiveSheet;
@@ -146,6 +147,7 @@ namespace GsmLib
             catch (Exception e)
             {
                 Local.MsgBox(e.Message);
+                myExcelApp.Quit();
                 return 1;
             }
             myExcelWorksheet = (Excel.Worksheet)myExcelWorkbook.ActiveSheet;
@@ -199,7 +201,17 @@ namespace GsmLib
         public int CloseExcelDocument(bool ShowFile)
         {
             // The workbook is saved before the preview, so what is shown matches the file on disk.
-            myExcelWorkbook.Save();
+            try
+            {
+                myExcelWorkbook.Save();
+            }
+            catch (Exception e)
+            {
+                Local.MsgBox(e.Message);
+                myExcelWorkbooks.Close();
+                myExcelApp.Quit();
+                return 1;
+            }
 
             if (ShowFile)
             {

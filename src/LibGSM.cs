@@ -253,7 +253,8 @@ namespace GsmLib
         public int InsertNewInLogbook(DateTime Date, CProduct Prod, decimal Mouvement)
         {
             Prod.Id = (int)GetValue("SELECT @@IDENTITY FROM t_Produits;");
-            return InsertInLogbook("Nouveau", Prod, Mouvement);
+            Prod.Date = Date;
+            return InsertOperationInLogbook("Nouveau", Prod, Mouvement);
         }
 
         /// <summary>
@@ -270,7 +271,7 @@ namespace GsmLib
         public int InsertNewInLogbook(DateTime Date, CProduct Prod, decimal Mouvement, string Comment)
         {
             Prod.Id = (int)GetValue("SELECT @@IDENTITY FROM t_Produits;");
-            Prod.Date = DateTime.Now;
+            Prod.Date = Date;
             Prod.Facturation = Prod.Date;
             return InsertOperationInLogbook("Nouveau", Prod, Mouvement, Comment);
         }
@@ -478,6 +479,12 @@ namespace GsmLib
             return GetProduct(MyObj);
         }
 
+        public CProduct GetProductByDesignation(string txt)
+        {
+            object[] MyObj = GetFromLabel("t_Produits", txt, "Designation");
+            return GetProduct(MyObj);
+        }
+
         CSupplier GetSupplierAll(object[] MyObj)
         {
             if (MyObj == null) { return null; }
@@ -519,7 +526,7 @@ namespace GsmLib
         {
             object[] MyObj = GetFromLabel("t_Fournisseurs", txt, "Societe");
             if (MyObj == null) { return null; }
-            CSupplier Sup = new CSupplier();
+            CSupplier Sup = GetSupplierAll(MyObj);
             return Sup;
         }
 
@@ -536,15 +543,18 @@ namespace GsmLib
                 MyLogbook.Commentaire = Fendatra.SafeRead.String(MyObj[i++]);
                 MyLogbook.Famille = Fendatra.SafeRead.String(MyObj[i++]);
                 MyLogbook.ID_prod = Fendatra.SafeRead.Int(MyObj[i++]);
-                MyLogbook.Reference = Fendatra.SafeRead.String(MyObj[i++]);
+                // The Tellavia journal has Utilisateur and Chantier in place of Reference, and no
+                // Mini, Emplacement or prices.
+                if (m_Tellavia == 0) { MyLogbook.Reference = Fendatra.SafeRead.String(MyObj[i++]); }
+                else { i += 2; }
                 MyLogbook.Designation = Fendatra.SafeRead.String(MyObj[i++]);
                 MyLogbook.Fournisseur = Fendatra.SafeRead.String(MyObj[i++]);
                 MyLogbook.Quantite = Fendatra.SafeRead.Double(MyObj[i++]);
                 MyLogbook.Mouvement = Fendatra.SafeRead.Double(MyObj[i++]);
-                MyLogbook.Mini = Fendatra.SafeRead.Double(MyObj[i++]);
-                MyLogbook.Emplacement = Fendatra.SafeRead.String(MyObj[i++]);
                 if (m_Tellavia == 0)
                 {
+                    MyLogbook.Mini = Fendatra.SafeRead.Double(MyObj[i++]);
+                    MyLogbook.Emplacement = Fendatra.SafeRead.String(MyObj[i++]);
                     MyLogbook.PUA = Fendatra.SafeRead.Double(MyObj[i++]);
                     MyLogbook.PUV = Fendatra.SafeRead.Double(MyObj[i++]);
                 }
@@ -568,7 +578,7 @@ namespace GsmLib
             return NonQuery(StrSql);
         }
 
-        Fendatra.SoltiExcel m_FendatraExcel = new Fendatra.SoltiExcel();
+        internal Fendatra.SoltiExcel m_FendatraExcel = new Fendatra.SoltiExcel();
 
         public int ExportProduits(string FileName,string TableName, System.Data.DataTable MyTable)
         {
@@ -615,7 +625,7 @@ namespace GsmLib
             string StrSql1, StrSql2, StrSql3;
             string format;
 
-            StrSql1 = "CREATE TABLE " + TableName + " (Id int, Dates date, Type char(10), Commentaire char(200), Famille char(255), ID_prod int, Reference char(255), Designation char(255), Fournisseur char(255), Quantite int, Mouvement int, Mini int, Emplacement char(255), PUA double, PUV double)";
+            StrSql1 = "CREATE TABLE " + TableName + " (Id int, Dates date, Type char(10), Commentaire char(200), Famille char(255), ID_prod int, Reference char(255), Designation char(255), Fournisseur char(255), Quantite double, Mouvement double, Mini double, Emplacement char(255), PUA double, PUV double)";
             StrSql2 = "INSERT INTO " + TableName + " (Id, Dates, Type, Commentaire, Famille, ID_prod, Reference, Designation, Fournisseur, Quantite, Mouvement, Mini, Emplacement, PUA, PUV) values (";
             StrSql3 = "DROP table " + TableName;
             //col  0        1                2                   3                           4                       5               6               7               8          9          10         11              12                  13      14

@@ -28,6 +28,7 @@ namespace GsmLib
         int[]   m_ColWidth = { 40, 150, 200, 200, 100, 80, 80, 80, 80 };
         bool    m_FirstRefresh = true;
         bool    m_InitOK;
+        string  m_LastCmd;
 
         public UserControlInventory()
         {
@@ -249,6 +250,7 @@ namespace GsmLib
        /// </summary>
        private int RefreshFromDB(string Cmd)
         {
+            m_LastCmd = Cmd;
             DataTable table = new DataTable();
             int n = m_GSM.LoadTable(Cmd, table);
 
@@ -407,7 +409,8 @@ namespace GsmLib
             string filename = SaveFile();
             if (string.IsNullOrEmpty(filename)) return;
 
-            Solti.SoltiExcel excel = new Solti.SoltiExcel();
+            // The option and the error message belong to the exporter that ExportInventaire uses.
+            Solti.SoltiExcel excel = m_GSM.m_FendatraExcel;
 
             // Exports the table currently bound to the grid, so the file holds only the rows of
             // the last filter.
@@ -453,6 +456,7 @@ namespace GsmLib
             if (n != 0)
             {
                 Solti.Local.MsgBox("Impossible de créer l'inventaire\n" + m_GSM.ErrorMsg);
+                m_GSM.Close();
                 return;
             }
             n = m_GSM.ClearInventory();
@@ -484,9 +488,9 @@ namespace GsmLib
             }
 
             CProduct p       = new CProduct();
-            p.Famille        = (string)row.Cells[1].Value;  
-            p.Reference      = (string)row.Cells[2].Value;  
-            p.Designation    = (string)row.Cells[3].Value;
+            p.Famille        = Solti.SafeRead.String(row.Cells[1].Value);  
+            p.Reference      = Solti.SafeRead.String(row.Cells[2].Value);  
+            p.Designation    = Solti.SafeRead.String(row.Cells[3].Value);
             p.Id             = (int)row.Cells[0].Value;
 
             return p;
@@ -530,9 +534,14 @@ namespace GsmLib
                 }
 
                 m_GSM.Close();
-                // Reloads the grid after each save, so the next RowIndex refers to the reloaded
-                // rows.
-                RefreshAll();
+                if (r != 0)
+                {
+                    Solti.Local.MsgBox("Impossible d'écrire dans la base\r\n" + m_GSM.ErrorMsg);
+                    return;
+                }
+                // Reloads the grid with its last query after each save, so the next RowIndex
+                // refers to the same filtered rows.
+                RefreshFromDB(m_LastCmd);
 
                 if (formInventory.m_Action == InventoryForm.Action.Next)
                 {

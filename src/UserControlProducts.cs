@@ -429,9 +429,9 @@ namespace GsmLib
 
             if (iMax > 0) dataGridView1.Columns[0].ReadOnly = true;
 
-            // English headers replace the COLONNE7/10/11 texts from the ini. This block indexes up
-            // to column 11 without a bounds check, so it needs at least 12 columns.
-            if (Solti.Local.IsUS())
+            // English headers replace the COLONNE7/10/11 texts from the ini. They name the columns
+            // of the standard layout, so the shorter Tellavia layout keeps its own headers.
+            if (Solti.Local.IsUS() && iMax > 11)
             {
                 dataGridView1.Columns[1].HeaderText = "Family";
 
@@ -550,21 +550,20 @@ namespace GsmLib
             // The counter starts at 1 and is decremented at the end. For example, 3 inserted rows
             // leave it at 4, and 3 is reported.
             m_ImportCount = 1;
+            System.IO.StreamReader srrd = null;
             try
             {
-                System.IO.StreamReader srrd;
                 srrd = new System.IO.StreamReader(Name, System.Text.Encoding.UTF7);
                 while (true)
                 {
                     string Line = srrd.ReadLine();
                     if (Line == null)
                         break;
-                    // Any line whose text contains "famille" or "code", in any case, is treated as
-                    // a header and skipped. This includes data rows that happen to contain those
-                    // words.
-                    if (Line.ToUpper().Contains("FAMILLE"))
+                    // Before the first stored product, any line whose text contains "famille" or
+                    // "code", in any case, is treated as a header and skipped.
+                    if (m_ImportCount == 1 && Line.ToUpper().Contains("FAMILLE"))
                         continue;
-                    if (Line.ToUpper().Contains("CODE"))
+                    if (m_ImportCount == 1 && Line.ToUpper().Contains("CODE"))
                         continue;
 
                     Line = Line.Replace("\0x0B", " ");
@@ -593,8 +592,8 @@ namespace GsmLib
                             break;
                         }
                         // The check runs after the insert. With MAX_IMPORT = 600, the loop stops
-                        // once the 601st product is stored, and 601 is reported.
-                        if (m_ImportCount++ > MAX_IMPORT)
+                        // once the 600th product is stored, and 600 is reported.
+                        if (m_ImportCount++ >= MAX_IMPORT)
                         {
                             Solti.Local.MsgBox("Importer au maximum " + MAX_IMPORT.ToString() + " produits s'il vous plaît.\r\n", "Import " + MAX_IMPORT.ToString() + " products maximum please.\r\n", "");
                             break;
@@ -606,6 +605,8 @@ namespace GsmLib
             }
             catch (Exception ex)
             {
+                if (srrd != null)
+                    srrd.Close();
                 Solti.Local.MsgBox("Erreur ", "Error ", ex.Message);
                 ret = 1;
             }
@@ -696,6 +697,7 @@ namespace GsmLib
             if (Prod == null)
             {
                 Solti.Local.MsgBox("Produit introuvable en base : " + IdProduct);
+                m_GSM.Close();
                 return;
             }
 

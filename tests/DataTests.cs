@@ -28,7 +28,7 @@ namespace GsmTests
                     sup.Ville = "Lyon";
                     Assert.Equal(0, app.Gsm.UpdateSupplier(sup));
                     Assert.Equal("Lyon", app.Gsm.GetSupplierById(1).Ville);
-                    Assert.NotNull(app.Gsm.GetSupplier("Acme"));
+                    Assert.Equal("Lyon", app.Gsm.GetSupplier("Acme").Ville);
                     Assert.Null(app.Gsm.GetSupplier("Bolt"));
                     app.Gsm.Close();
 
@@ -58,6 +58,37 @@ namespace GsmTests
                     Assert.Equal(2.5m, p.PUV);
                     Assert.Null(CProduct.FromText("Vis;V1;Vis;Acme;12;5;A1;un;18;2.5;30", 3, 0));
                     Assert.Contains("Prix unitaire achat incorrect", CProduct.ErrorMsg);
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void NewProductJournalLineIsWrittenAndReadBackInEitherLayout(int tellavia)
+        {
+            Ui.Run(() =>
+            {
+                using (App app = new App(tellavia))
+                {
+                    CProduct p = new CProduct();
+                    p.Init(tellavia);
+                    p.Famille = "Outils";
+                    p.Reference = "P1";
+                    p.Designation = "Perceuse";
+                    p.Fournisseur = "Acme";
+                    p.User = "Marc";
+                    p.Site = "Chantier A";
+                    p.Quantite = 3;
+                    app.Gsm.Open();
+                    app.Gsm.InsertProduct(p);
+                    Assert.Equal(0, app.Gsm.InsertNewInLogbook(new DateTime(2026, 3, 2), p, 3));
+                    CLogbook line = app.Gsm.GetLogbookById((int)app.Gsm.GetValue("SELECT @@IDENTITY FROM t_Journal"));
+                    app.Gsm.Close();
+
+                    Assert.Equal(new object[] { "Nouveau", 1, "Perceuse", "Acme", 3.0 },
+                        new object[] { line.Type, line.ID_prod, line.Designation, line.Fournisseur, line.Mouvement });
+                    Assert.Equal(new DateTime(2026, 3, 2), DateTime.Parse(line.Dates).Date);
                 }
             });
         }

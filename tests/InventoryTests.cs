@@ -46,6 +46,8 @@ namespace GsmTests
                     Ui.Answer(Count("7", "Suivant"), Count("6,5", "Suivant"), Count("1", "Quitter"));
                     ClickRow(app, 0);
                     Ui.Answer(Count("9", "Enregistrer"));
+                    // A cell the user has emptied holds DBNull.
+                    app.Shown(app.Main.Inventory).Rows[2]["Famille"] = DBNull.Value;
                     ClickRow(app, 2);
                     Assert.Equal(4, Ui.Messages.Count);
 
@@ -75,6 +77,11 @@ namespace GsmTests
                     Ui.Get<ComboBox>(app.Main.Inventory, "comboBoxFamille").Text = "crou";
                     Ui.Press(app.Main.Inventory, "buttonFamilly");
                     Assert.Equal(2, app.Shown(app.Main.Inventory).Rows.Count);
+                    // Suivant goes on to the next row that the filter shows.
+                    Ui.Answer(Count("2", "Suivant"), Count("1", "Enregistrer"));
+                    ClickRow(app, 0);
+                    Assert.Equal(2, app.Shown(app.Main.Inventory).Rows.Count);
+                    Assert.Equal(new object[] { -1.0, 1.0 }, new[] { app.Value("SELECT Reel FROM t_Inventaire WHERE Id = 2"), app.Value("SELECT Reel FROM t_Inventaire WHERE Id = 4") });
                     Ui.Get<ComboBox>(app.Main.Inventory, "comboBoxEmplacement").Text = "B";
                     Ui.Press(app.Main.Inventory, "buttonEmplacement");
                     Assert.Empty(app.Shown(app.Main.Inventory).Rows);
@@ -87,11 +94,28 @@ namespace GsmTests
                     NPOI.SS.UserModel.ISheet sheet = Ui.Sheet(xls, "t_Inventaire");
                     Assert.Equal(1, sheet.LastRowNum);
                     Assert.Equal("D", Ui.Cell(sheet, 1, 3));
-                    Assert.Equal("-1", Ui.Cell(sheet, 1, 6));
+                    Assert.Equal("1", Ui.Cell(sheet, 1, 6));
 
                     Ui.Answer(Ui.Yes, Ui.Yes);
                     Ui.Press(app.Main.Inventory, "buttonClear");
                     Assert.Equal(0, app.Value("SELECT COUNT(*) FROM t_Inventaire"));
+                }
+            });
+        }
+
+        [Fact]
+        public void AFailedExportGivesItsReason()
+        {
+            Ui.Run(() =>
+            {
+                using (App app = Start())
+                {
+                    string bad = Path.Combine(app.Dir, "bad.xls");
+                    File.WriteAllText(bad, "pas un classeur");
+                    Ui.Answer(Ui.Choose(bad, "Save"), Ui.Ok, Ui.Ok);
+                    Ui.Press(app.Main.Inventory, "buttonExport");
+                    Assert.StartsWith("Impossible de créer le fichier excel\r\n", Ui.Messages[2]);
+                    Assert.NotEqual("Impossible de créer le fichier excel\r\n", Ui.Messages[2]);
                 }
             });
         }

@@ -161,8 +161,10 @@ namespace GsmTests
             });
         }
 
-        [Fact]
-        public void EnglishCultureGivesEnglishTextsAndQuitAsksFirst()
+        [Theory]
+        [InlineData(0, "Family")]
+        [InlineData(1, "Famille")]
+        public void EnglishCultureGivesEnglishTextsAndQuitAsksFirst(int tellavia, string family)
         {
             Ui.Run(() =>
             {
@@ -170,10 +172,12 @@ namespace GsmTests
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                 try
                 {
-                    using (App app = new App(before: Seed))
+                    using (App app = new App(tellavia, before: Seed))
                     {
                         Assert.Equal("Input", Ui.Get<Button>(app.Products, "buttonInput").Text);
-                        Assert.Equal("Family", app.Grid(app.Products).Columns[1].HeaderText);
+                        // The English headers name the standard layout's columns; the shorter
+                        // Tellavia layout keeps its own.
+                        Assert.Equal(family, app.Grid(app.Products).Columns[1].HeaderText);
                         Ui.Answer(Ui.No);
                         Ui.Press(app.Products, "buttonQuit");
                         Assert.Equal("Do you want to exit application ? ", Ui.Messages[0]);

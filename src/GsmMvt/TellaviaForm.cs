@@ -705,8 +705,8 @@ namespace GsmMvt
         private int AddExcel(GsmExcelClass GSM_Excel, int LineNb, bool ShowFile)
         {
             // Columns 2 to 5 are quantity, family, designation and comment; each write runs only
-            // if the one before returned 0, and the document is closed only when all four
-            // succeeded.
+            // if the one before returned 0. The document is shown only when all four succeeded,
+            // and closed either way.
             int Rc = GSM_Excel.WriteExcelDocument(2, LineNb, textBoxQuantity.Text);
             if (Rc == 0)
             {
@@ -723,6 +723,10 @@ namespace GsmMvt
             if (Rc == 0)
             {
                 Rc = GSM_Excel.CloseExcelDocument(ShowFile);
+            }
+            else
+            {
+                GSM_Excel.CloseExcelDocument(false);
             }
             if (Rc != 0)
             {
@@ -744,9 +748,11 @@ namespace GsmMvt
             // The header goes in from line 10 and the first item is always on line 16; later
             // chained items start on line 17 and go down one line each.
             LineNb = 16;
-            // The item is written even when starting the document or writing the header failed,
-            // because Rc is overwritten here without being checked.
-            Rc = AddExcel(GSM_Excel, 16, ShowFile);
+            // The item is written only when the document started and its header was written.
+            if (Rc == 0)
+            {
+                Rc = AddExcel(GSM_Excel, 16, ShowFile);
+            }
             if (Rc == 0)
             {
                 m_ExcelFileName = GSM_Excel.m_FileName;
@@ -804,8 +810,9 @@ namespace GsmMvt
                 return 4;
             }
             m_GSM.m_Tellavia = m_Tellavia;
-            CProduct Prod = m_GSM.GetProductById(m_Product.Id);
-            // When the product id is not found the dialog closes itself, and the callers' checks
+            // A chained move works on the product whose designation was chosen in the dialog.
+            CProduct Prod = (m_NextIn || m_NextOut) ? m_GSM.GetProductByDesignation(m_Product.Designation) : m_GSM.GetProductById(m_Product.Id);
+            // When the product is not found the dialog closes itself, and the callers' checks
             // for 0 skip saving the print preference and chaining.
             if (Prod == null)
             {
@@ -814,6 +821,11 @@ namespace GsmMvt
                 return 5;
             }
             m_Product.Id = Prod.Id;
+            if (m_NextIn || m_NextOut)
+            {
+                // The Mini field still shows the previous product; the chosen one keeps its own.
+                m_Product.Mini = Prod.Mini;
+            }
             decimal Quantite = Tools.ConvToDecimal2(textBoxQuantity.Text);
             Rc = 0;
             // The typed quantity is re-read here rather than taken from m_Product.Quantite, which
@@ -838,11 +850,12 @@ namespace GsmMvt
                 Rc = m_GSM.InsertInLogbook("Avant", Prod, 0);
                 Rc = m_GSM.InsertInLogbook("Modif", m_Product, Quantite);
             }
-            // A journal failure only shows a message; the product update still runs and the method
-            // still returns 0.
+            // A journal failure stops the save before the product is changed.
             if (Rc != 0)
             {
                 Local.MsgBox("Erreur à la mise à jour du journal\r\n" + m_GSM.ErrorMsg);
+                m_GSM.Close();
+                return 6;
             }
 
             // Si modification on remplace tout, sinon on ajoute la différence
@@ -882,9 +895,9 @@ namespace GsmMvt
             }
             m_GSM.Close();
 
-            // Zero is returned even when the journal, product update or print slip failed, so
-            // callers close the dialog or chain the next move regardless.
-            return 0;
+            // A failed product update is returned, so callers neither close the dialog nor chain
+            // the next move; a failed print slip is only reported.
+            return Rc;
         }
 
         //---------------------------------------------
