@@ -48,11 +48,11 @@ namespace GsmLib
             label1.Text = "Comment";
         }
 
-        private void MovementForm_Load(object sender, EventArgs e)
+        private void LogbookForm_Load(object sender, EventArgs e)
         {            
         }
 
-        private void MovementForm_Leave(object sender, EventArgs e)
+        private void LogbookForm_Leave(object sender, EventArgs e)
         {
             // Leaving the form closes the database connection, as the buttons do.
             m_GSM.Close();
@@ -261,8 +261,8 @@ namespace GsmLib
             this.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
             this.Name = "LogbookForm";
             this.Text = "Mofifier le Journal";
-            this.Load += new System.EventHandler(this.MovementForm_Load);
-            this.Leave += new System.EventHandler(this.MovementForm_Leave);
+            this.Load += new System.EventHandler(this.LogbookForm_Load);
+            this.Leave += new System.EventHandler(this.LogbookForm_Leave);
             this.ResumeLayout(false);
             this.PerformLayout();
 

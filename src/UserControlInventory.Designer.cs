@@ -70,7 +70,7 @@ namespace GsmLib
             this.buttonRefresh.TabIndex = 6;
             this.buttonRefresh.Text = "Rafraichir";
             this.buttonRefresh.UseVisualStyleBackColor = true;
-            this.buttonRefresh.Click += new System.EventHandler(this.buttonProducts_Click);
+            this.buttonRefresh.Click += new System.EventHandler(this.buttonRefresh_Click);
             // 
             // openFileDialog1
             // 
@@ -223,7 +223,7 @@ namespace GsmLib
             this.Controls.Add(this.dataGridView1);
             this.Name = "UserControlInventory";
             this.Size = new System.Drawing.Size(927, 440);
-            this.Load += new System.EventHandler(this.UserControl1_Load);
+            this.Load += new System.EventHandler(this.UserControlInventory_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bindingSource1)).EndInit();
             this.ResumeLayout(false);

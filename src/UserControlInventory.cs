@@ -106,7 +106,7 @@ namespace GsmLib
             buttonQuit.Text        = "Quit";
         }
 
-        private void UserControl1_Load(object sender, EventArgs e)
+        private void UserControlInventory_Load(object sender, EventArgs e)
         {
             int r = Init();
             if (r != 0) return;
@@ -348,7 +348,7 @@ namespace GsmLib
             }
         }
 
-        private void buttonProducts_Click(object sender, EventArgs e)
+        private void buttonRefresh_Click(object sender, EventArgs e)
         {
             // Recomputes differences and colours from the values already in the grid without
             // reloading from the base.

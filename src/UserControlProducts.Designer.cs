@@ -83,7 +83,7 @@ namespace GsmLib
             this.buttonRefresh.TabIndex = 6;
             this.buttonRefresh.Text = "Rafraichir";
             this.buttonRefresh.UseVisualStyleBackColor = true;
-            this.buttonRefresh.Click += new System.EventHandler(this.buttonProducts_Click);
+            this.buttonRefresh.Click += new System.EventHandler(this.buttonRefresh_Click);
             // 
             // openFileDialog1
             // 
@@ -236,7 +236,7 @@ namespace GsmLib
             this.buttonAlarms.TabIndex = 23;
             this.buttonAlarms.Text = "Alarmes";
             this.buttonAlarms.UseVisualStyleBackColor = true;
-            this.buttonAlarms.Click += new System.EventHandler(this.buttonAlarms_Click_1);
+            this.buttonAlarms.Click += new System.EventHandler(this.buttonAlarms_Click);
             // 
             // buttonHelp
             // 
@@ -274,7 +274,7 @@ namespace GsmLib
             this.Controls.Add(this.dataGridView1);
             this.Name = "UserControlProducts";
             this.Size = new System.Drawing.Size(924, 472);
-            this.Load += new System.EventHandler(this.UserControl1_Load);
+            this.Load += new System.EventHandler(this.UserControlProducts_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bindingSource1)).EndInit();
             this.ResumeLayout(false);

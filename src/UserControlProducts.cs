@@ -187,7 +187,7 @@ namespace GsmLib
             ToolTip1.SetToolTip(this.buttonQuit, "Quitte l'application");
         }
 
-        private void UserControl1_Load(object sender, EventArgs e)
+        private void UserControlProducts_Load(object sender, EventArgs e)
         {
             int rc = Init();
             // If Init fails, the grid stays unbound and no tooltips are attached.
@@ -497,7 +497,7 @@ namespace GsmLib
             RefreshFromDB(Cmd);
         }
 
-        private void buttonProducts_Click(object sender, EventArgs e)
+        private void buttonRefresh_Click(object sender, EventArgs e)
         {
             string Cmd = "select * from " + NAME_TABLE;
             RefreshFromDB(Cmd);
@@ -828,7 +828,7 @@ namespace GsmLib
             Application.Exit();
         }
 
-        private void buttonAlarms_Click_1(object sender, EventArgs e)
+        private void buttonAlarms_Click(object sender, EventArgs e)
         {
             // This is the same condition that AnalyseRow paints red. Rows with a null Mini or
             // Quantite are left out.
