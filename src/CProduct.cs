@@ -35,7 +35,7 @@ namespace GsmLib
 		/// <summary>
 		/// Sets text fields to "" and amounts to zero. Id and the date fields are left as they are.
 		/// </summary>
-		public void	Init( int Roda )
+		public void	Init( int Tellavia )
 		{
 			Reference		= "";
 			Famille			= "";
@@ -55,7 +55,7 @@ namespace GsmLib
 			SortiePrix		= 0;
 			Facture			= 0;
 			// Tellavia is static, so this value is shared by every CProduct, not just this one.
-			Tellavia			= Roda;
+			CProduct.Tellavia	= Tellavia;
 		}
 
 		public static    string	ErrorMsg = "";

@@ -17,7 +17,6 @@ namespace GsmLib
         private Solti.CSession m_Session = new Solti.CSession();
 
         private string m_Connect;
-        private int Number;
         private string m_INI = ".\\GSM.ini";
 
         public static bool DeleteProduct;
@@ -729,7 +728,6 @@ namespace GsmLib
                     Form.Set(Prod, GsmLib.Action.New);
                     // The quantity entered in the dialog is not read back here. The logbook line
                     // for a new product is written with 0.
-                    Number = 0;
                     Form.ShowDialog();      // New product quantity is enter in ShowDialog
                     if (Form.GetProduct() != null)
                     {
@@ -739,7 +737,7 @@ namespace GsmLib
                             Solti.Local.MsgBox("Erreur : " + m_GSM.ErrorMsg);
                         else
                         {
-                            rc = m_GSM.InsertNewInLogbook(DateTime.Now, Prod, Number, Form.GetComment());
+                            rc = m_GSM.InsertNewInLogbook(DateTime.Now, Prod, 0, Form.GetComment());
                             if (rc != 0)
                                 Solti.Local.MsgBox("Erreur : " + m_GSM.ErrorMsg);
                         }
