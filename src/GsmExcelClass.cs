@@ -26,18 +26,13 @@ namespace GsmLib
         Excel.Worksheet SearchSheet(string SheetName)
         {
             Excel.Worksheet Worksheet;
-            Worksheet = (Excel.Worksheet)myExcelWorkbook.ActiveSheet;
-            Excel.Sheets over_Wsheets = myExcelWorkbook.Worksheets;
-            Worksheet = over_Wsheets.get_Item(1) as Excel.Worksheet;
+            Excel.Sheets Worksheets = myExcelWorkbook.Worksheets;
+            Worksheet = Worksheets.get_Item(1) as Excel.Worksheet;
             string Name = "";
-            int Index = Worksheet.Index;
-            string ind = Index.ToString();
             Name = Worksheet.Name;
 
             while (Name != SheetName)
             {
-                ind = (Worksheet.Index).ToString();
-
                 Worksheet = (Excel.Worksheet)Worksheet.Next;
 
                 if (Worksheet == null)
@@ -122,7 +117,6 @@ namespace GsmLib
                 myExcelApp.Quit();
                 return 1;
             }
-            myExcelWorksheet = (Excel.Worksheet)myExcelWorkbook.ActiveSheet;
             // Writes go to "Feuil1" rather than the active sheet. If that sheet is absent, this is
             // null and WriteExcelDocument returns 1.
             myExcelWorksheet = SearchSheet("Feuil1");
@@ -150,7 +144,6 @@ namespace GsmLib
                 myExcelApp.Quit();
                 return 1;
             }
-            myExcelWorksheet = (Excel.Worksheet)myExcelWorkbook.ActiveSheet;
             myExcelWorksheet = SearchSheet("Feuil1");
 
             return 0;

@@ -77,7 +77,6 @@ namespace Microsoft.Office.Interop.Excel
             m_Sheets = new Sheets(list);
         }
 
-        public object ActiveSheet { get { return m_Sheets.get_Item(m_Book.ActiveSheetIndex + 1); } }
         public Sheets Worksheets { get { return m_Sheets; } }
 
         /// <summary>
@@ -123,7 +122,6 @@ namespace Microsoft.Office.Interop.Excel
             m_Cells = new Range(sheet);
         }
 
-        public int Index { get { return m_Position + 1; } }
         public string Name { get { return m_Sheet.SheetName; } }
 
         /// <summary>
