@@ -165,7 +165,6 @@ namespace GsmLib
         /// </summary>
         public int InsertInLogbook(string Operation, CProduct Prod, decimal Mouvement)
         {
-            DateTime Dates = Prod.Date;
             DateTime Facturation = Prod.Facturation;
 
             string StrSql = "INSERT INTO t_Journal ";
@@ -286,7 +285,6 @@ namespace GsmLib
             if (Id is int) { return (int)Id; }
             if (Id is uint) { return (int)(uint)Id; }
             if (Id is long) { return (int)(long)Id; }
-            if (Id is Int32) { return (int)Id; }
             if (Id is String) { Fendatra.Local.MsgBox((string)Id); }
             return -1;
         }
@@ -396,7 +394,7 @@ namespace GsmLib
             const int NB = 20;
             object[] MyObj = new object[NB];
             int Ret;
-            Ret = ExecReadLine("select * from " + table + " where " + Label + "='" + SqlText(val.ToString()) + "'", MyObj, NB);
+            Ret = ExecReadLine("select * from " + table + " where " + Label + "='" + SqlText(val) + "'", MyObj, NB);
             if (Ret > 0) { return null; }
             if (MyObj == null) { return null; }
             if (MyObj[0] == null) { return null; }
@@ -526,8 +524,7 @@ namespace GsmLib
         {
             object[] MyObj = GetFromLabel("t_Fournisseurs", txt, "Societe");
             if (MyObj == null) { return null; }
-            CSupplier Sup = GetSupplierAll(MyObj);
-            return Sup;
+            return GetSupplierAll(MyObj);
         }
 
         CLogbook GetLogbookAll(object[] MyObj)

@@ -214,7 +214,7 @@ namespace GsmLib
                         double i = Solti.SafeRead.Double(MyCellInventaire.Value);
                         double x = Math.Round(i - q, 3);
 
-                        MyCellDifference.Value = (double)x;
+                        MyCellDifference.Value = x;
 
                         if (x < 0) return 1;
                         if (x > 0) return 2;
@@ -604,7 +604,6 @@ namespace GsmLib
 
         private void buttonHelp_Click(object sender, EventArgs e)
         {
-            Process myProcess = new Process();
             try
             {
                 Process.Start("http://www.stock-support.example");

@@ -861,9 +861,7 @@ namespace GsmLib
             // standard layout.
             string StringType = "isssffs";
 
-            int rc = Solti_Excel.ExportTable(FileName, CreateTable, InsertInto, DropTable, StringType, MyTable, true);
-
-            return rc;
+            return Solti_Excel.ExportTable(FileName, CreateTable, InsertInto, DropTable, StringType, MyTable, true);
         }
 
         //create excel export table
@@ -875,9 +873,7 @@ namespace GsmLib
             string DropTable = "DROP table " + TableName;
             string StringType = "issssffsffff";
 
-            int rc = Solti_Excel.ExportTable(FileName, CreateTable, InsertInto, DropTable, StringType, MyTable, true);
-
-            return rc;
+            return Solti_Excel.ExportTable(FileName, CreateTable, InsertInto, DropTable, StringType, MyTable, true);
         }
 
         private void buttonExport_Click(object sender, EventArgs e)
@@ -940,7 +936,6 @@ namespace GsmLib
 
         private void buttonHelp_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
             try
             {
                 // The URL is handed to the shell. Failure to start a browser is reported, not

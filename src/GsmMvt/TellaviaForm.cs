@@ -740,14 +740,12 @@ namespace GsmMvt
         {
             GsmExcelClass GSM_Excel = new GsmExcelClass();
             int Rc = GSM_Excel.StartExcelDocument(this, m_GSM.GetLastLog());
-            int LineNb = 10;
             if (Rc == 0)
             {
                 Rc = GSM_Excel.WriteDocumentHeader(3, 10, comboBoxUser.Text, comboBoxSite.Text);
             }
             // The header goes in from line 10 and the first item is always on line 16; later
             // chained items start on line 17 and go down one line each.
-            LineNb = 16;
             // The item is written only when the document started and its header was written.
             if (Rc == 0)
             {
