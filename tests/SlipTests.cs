@@ -18,7 +18,7 @@ namespace GsmTests
                 Ui.Set(f, "comboBoxSite", "Chantier A");
                 Ui.Set(f, "textBoxQuantity", "2");
                 Ui.Set(f, "textBoxComment", "urgent");
-                ((CheckBox)f.Controls.Find("checkBox1", true)[0]).Checked = true;
+                ((CheckBox)f.Controls.Find("checkBoxPrint", true)[0]).Checked = true;
                 if (next != null)
                 {
                     Ui.Click(f, "Suivant");

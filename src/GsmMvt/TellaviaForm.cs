@@ -33,7 +33,7 @@ namespace GsmMvt
         private System.Windows.Forms.ComboBox comboBoxDesignation;
         private System.Windows.Forms.ComboBox comboBoxPlacing;
         private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox checkBoxPrint;
 
         private LibGSM m_GSM = new LibGSM();
         public int m_Tellavia = 1;
@@ -93,7 +93,7 @@ namespace GsmMvt
             this.comboBoxDesignation = new System.Windows.Forms.ComboBox();
             this.comboBoxPlacing = new System.Windows.Forms.ComboBox();
             this.label2 = new System.Windows.Forms.Label();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.checkBoxPrint = new System.Windows.Forms.CheckBox();
             this.textBoxCurrent = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.SuspendLayout();
@@ -303,16 +303,16 @@ namespace GsmMvt
             this.label2.TabIndex = 68;
             this.label2.Text = "Emplacement";
             // 
-            // checkBox1
+            // checkBoxPrint
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.checkBox1.Location = new System.Drawing.Point(14, 401);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(190, 24);
-            this.checkBox1.TabIndex = 69;
-            this.checkBox1.Text = "Imprimer                         ";
-            this.checkBox1.UseVisualStyleBackColor = true;
+            this.checkBoxPrint.AutoSize = true;
+            this.checkBoxPrint.CheckAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.checkBoxPrint.Location = new System.Drawing.Point(14, 401);
+            this.checkBoxPrint.Name = "checkBoxPrint";
+            this.checkBoxPrint.Size = new System.Drawing.Size(190, 24);
+            this.checkBoxPrint.TabIndex = 69;
+            this.checkBoxPrint.Text = "Imprimer                         ";
+            this.checkBoxPrint.UseVisualStyleBackColor = true;
             // 
             // textBoxCurrent
             // 
@@ -341,7 +341,7 @@ namespace GsmMvt
             this.ControlBox = false;
             this.Controls.Add(this.textBoxCurrent);
             this.Controls.Add(this.label5);
-            this.Controls.Add(this.checkBox1);
+            this.Controls.Add(this.checkBoxPrint);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.comboBoxPlacing);
             this.Controls.Add(this.comboBoxDesignation);
@@ -440,7 +440,7 @@ namespace GsmMvt
             }
             m_InitDone = true;
             // The print checkbox is restored from the file where each close button saves it.
-            checkBox1.Checked = Solti.Persistant.GetBool(@".\Impression.txt");
+            checkBoxPrint.Checked = Solti.Persistant.GetBool(@".\Impression.txt");
         }
 
         //---------------------------------------------
@@ -878,7 +878,7 @@ namespace GsmMvt
             {
                 Local.MsgBox("Erreur à la modification du produit\r\n" + m_GSM.ErrorMsg);
             }
-            if (checkBox1.Checked == true)
+            if (checkBoxPrint.Checked == true)
             {
                 // A plain in or out move starts a new spreadsheet slip; a chained out move appends
                 // to the slip started earlier. A chained in move never prints.
@@ -904,7 +904,7 @@ namespace GsmMvt
             int Rc = SaveProduct(true);
             if (Rc == 0)
             {
-                Solti.Persistant.SetBool(@".\Impression.txt", checkBox1.Checked);
+                Solti.Persistant.SetBool(@".\Impression.txt", checkBoxPrint.Checked);
                 if (m_NextOut)
                 {
                     // Chaining flags are cleared so the caller does not open another chained
@@ -926,7 +926,7 @@ namespace GsmMvt
             // A null product tells the caller the dialog was cancelled; InitForm then clears the
             // fields if the form is shown again.
             m_Product = null;
-            Solti.Persistant.SetBool(@".\Impression.txt", checkBox1.Checked);
+            Solti.Persistant.SetBool(@".\Impression.txt", checkBoxPrint.Checked);
             m_NextOut = false;
             Close();
         }
@@ -939,7 +939,7 @@ namespace GsmMvt
                 int Rc = SaveProduct(false);
                 if (Rc == 0)
                 {
-                    Solti.Persistant.SetBool(@".\Impression.txt", checkBox1.Checked);
+                    Solti.Persistant.SetBool(@".\Impression.txt", checkBoxPrint.Checked);
                     // After a successful save, Next reuses the same product and switches to
                     // chained-out mode: family and designation become selectable while user,
                     // comment and site stay locked, and quantity is reset to "?" so it must be
@@ -967,7 +967,7 @@ namespace GsmMvt
                     m_GSM.InsertInLogbook("Suppression", m_Product, 0);
                 }
                 m_GSM.Close();
-                Solti.Persistant.SetBool(@".\Impression.txt", checkBox1.Checked);
+                Solti.Persistant.SetBool(@".\Impression.txt", checkBoxPrint.Checked);
                 Close();
             }
         }
