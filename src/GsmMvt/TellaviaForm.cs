@@ -254,7 +254,7 @@ namespace GsmMvt
             this.buttonNextDelete.TabIndex = 61;
             this.buttonNextDelete.Text = "Supprimer";
             this.buttonNextDelete.UseVisualStyleBackColor = true;
-            this.buttonNextDelete.Click += new System.EventHandler(this.buttonDeleteNext_Click);
+            this.buttonNextDelete.Click += new System.EventHandler(this.buttonNextDelete_Click);
             // 
             // label1
             // 
@@ -932,7 +932,7 @@ namespace GsmMvt
         }
 
         //---------------------------------------------
-        private void buttonDeleteNext_Click(object sender, EventArgs e)
+        private void buttonNextDelete_Click(object sender, EventArgs e)
         {
             if ((m_Output == true) || (m_NextOut == true))
             {
